@@ -66,6 +66,8 @@ namespace DorsaTra
             // returns the existing folder when it is already there, so repeated runs share it.
             var attPath = Path.GetTempPath() + "PST_Attachments";
             var di = System.IO.Directory.CreateDirectory(attPath);
+            // Staging folder for the task .msg files that both task branches save and delete.
+            System.IO.Directory.CreateDirectory(Path.GetTempPath() + "todomsg");
 
             // The PST currently being written. It is replaced when a new database starts in
             // multi-file mode and whenever a split starts a new file.
@@ -535,8 +537,8 @@ namespace DorsaTra
                                 // folder, named after the filtered subject. It is read back here
                                 // as a MapiMessage and added to the current PST folder.
                                 folderInfo.AddMessage(Aspose.Email.Mapi.MapiMessage.FromFile(path + sb + ".msg"));
-                                sb.Clear();
                                 File.Delete(path + sb + ".msg");
+                                sb.Clear();
                             }
                             // Counted for every document, whichever branch handled it and whether
                             // or not it reached the PST.
@@ -967,9 +969,9 @@ namespace DorsaTra
                                 // The saved MSG is read back as a MapiMessage and added to the
                                 // current folder.
                                 folderInfo.AddMessage(Aspose.Email.Mapi.MapiMessage.FromFile(path + sb + ".msg"));
+                                File.Delete(path + sb + ".msg");
                                 sb.Clear();
 
-                                File.Delete(path + sb + ".msg");
                             }
 
                             // Counted once per document, whatever happened to it above.
@@ -1268,9 +1270,9 @@ namespace DorsaTra
                             // The saved MSG is read back and added to the trash or deleted-items
                             // folder in the PST.
                             folderInfo.AddMessage(Aspose.Email.Mapi.MapiMessage.FromFile(path + sb + ".msg"));
+                            File.Delete(path + sb + ".msg");
                             sb.Clear();
 
-                            File.Delete(path + sb + ".msg");
                             // Counted once per converted document, matching the trash and
                             // deleted-items entries that MailCount totals for this mode.
                             global_var.mailCount++;

@@ -57,8 +57,8 @@ namespace Aspose.Email.Mapi
                     {
                         "IPM.Note",
                         msg.Subject,
-                        msg.Sender.DisplayName + " <" + msg.Sender.Email + ">",
-                        string.Join("; ", msg.Recipients.Select(r => r.DisplayName + " <" + r.Email + ">")),
+                        Address(msg.Sender.DisplayName, msg.Sender.Email),
+                        string.Join("; ", msg.Recipients.Select(r => Address(r.DisplayName, r.Email))),
                         msg.SentOn.HasValue ? Text(msg.SentOn.Value.LocalDateTime) : "",
                         msg.BodyHtml,
                         string.Join(" ", msg.Attachments.OfType<MsgReader.Outlook.Storage.Attachment>().Select(a => a.FileName + ":" + Convert.ToBase64String(a.Data)))
@@ -70,6 +70,11 @@ namespace Aspose.Email.Mapi
         internal override string[] Record()
         {
             return record;
+        }
+
+        static string Address(string displayName, string email)
+        {
+            return string.IsNullOrEmpty(displayName) ? email : displayName + " <" + email + ">";
         }
     }
 
@@ -131,7 +136,8 @@ namespace Aspose.Email.Mapi
 
         public int EstimatedEffort { get; set; }
 
-        // Writes an Outlook task .msg file through MsgKit.
+        // Writes an Outlook task .msg file through MsgKit, without the estimated effort, which
+        // MsgKit 3.0.5 fails to write.
         public void Save(string path, TaskSaveFormat format)
         {
             using (MsgKit.Task task = new MsgKit.Task(new MsgKit.Sender("", Users.Owner), subject))
@@ -141,7 +147,6 @@ namespace Aspose.Email.Mapi
                 task.DueDate = due;
                 task.Owner = Users.Owner;
                 task.Status = Status == MapiTaskStatus.Complete ? MsgKit.Enums.TaskStatus.Completed : MsgKit.Enums.TaskStatus.NotStarted;
-                task.EstimatedEffort = TimeSpan.FromMinutes(EstimatedEffort);
                 task.Save(path);
             }
         }

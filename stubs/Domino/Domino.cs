@@ -39,7 +39,10 @@ namespace Domino
         // Reads the whole database file; a path that doesn't exist throws.
         public NotesDatabase OpenDatabase(string path, bool failover)
         {
-            return new NotesDatabase(XDocument.Load(path).Root);
+            using (Stream file = File.OpenRead(path))
+            {
+                return new NotesDatabase(XDocument.Load(file).Root);
+            }
         }
     }
 
