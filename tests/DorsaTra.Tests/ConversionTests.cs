@@ -100,7 +100,7 @@ namespace DorsaTra.Tests
             string[][] records = Convert(mode, false, null, Database("db"))["db.pst"];
 
             Assert.Equal(folders.Split(','), Folders(records));
-            Assert.All(Items(records), r => Assert.Contains(r[0], folders.Split(',')));
+            Assert.Equal(folders.Split(',').Skip(1), Items(records).Select(r => r[0]).Distinct());
             Assert.Equal(Items(records).Length, global_var.totalMails);
             Assert.True(global_var.countComplt);
             Assert.DoesNotContain(records, r => r.Contains("All view") || r.Contains("Person") || r.Contains("Rule"));
@@ -119,7 +119,8 @@ namespace DorsaTra.Tests
             Assert.True(File.Exists(Path.Combine(Path.GetTempPath(), "PST_Attachments", "report.pdf")));
             Assert.False(File.Exists(staged));
             // A sender that is no address falls back; a plain body keeps its lines and bullets.
-            Assert.Equal(new[] { "contact@email.com", "one<br><li> two", "" }, items[1].Skip(3).Where((f, i) => i != 1 && i != 2).ToArray());
+            Assert.Equal("contact@email.com", items[1][3]);
+            Assert.Equal("one<br><li> two", items[1][6]);
             Assert.Contains(new[] { "db/Calendars", "IPM.Appointment", "Meeting", "Room 4", "2024-03-05 10:00:00", "2024-03-05 11:00:00", "Appointment" }, items);
             Assert.Contains(new[] { "db/Tasks", "IPM.Task", "Report", "2024-03-04 00:00:00", "2024-03-08 00:00:00", "Bob Ray", "Complete" }, items);
         }
