@@ -1,5 +1,6 @@
 using Microsoft.Win32;
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -25,7 +26,7 @@ namespace DorsaTra
                     return;
             }
 
-            global_var.destPath = args[0];
+            global_var.destPath = Path.GetFullPath(args[0]);
             global_var.nsfPaths = args.Skip(1).ToArray();
 
             // OK on the options form clears wait; closing it any other way ends the program.
