@@ -53,9 +53,10 @@ namespace DorsaTra
             // default text format, so runs started in different seconds write to different
             // folders.
             string fold = "MelbeVex PST_" + DateTime.Now;
-            // Colons are not allowed in Windows folder names, so a time part such as "14:05:09"
-            // becomes "14_05_09".
+            // Colons and slashes are not allowed in Windows folder names, so a time part such as
+            // "14:05:09" becomes "14_05_09" and a date such as "12/18/2026" becomes "12_18_2026".
             fold = fold.Replace(":", "_");
+            fold = fold.Replace("/", "_");
             // The folder is created first and then global_var.destPath is rebased into it. Every
             // PST path below is built from the rebased value, and since the shared setting itself
             // is changed, the new path stays in place after this method returns.
@@ -102,6 +103,9 @@ namespace DorsaTra
                 if (global_var.snglPst == false)
                 {
                     pstName = fol;
+                    // The previous database's PST is finished before the next one is created.
+                    if (outputPst != null)
+                        outputPst.Dispose();
                     outputPst = Aspose.Email.Storage.Pst.PersonalStorage.Create(global_var.destPath + "\\" + pstName + ".pst", Aspose.Email.Storage.Pst.FileFormatVersion.Unicode);
                 }
 
@@ -336,8 +340,9 @@ namespace DorsaTra
                                 try
                                 {
                                     // The task gets the Notes subject, an empty body and the two
-                                    // dates. Every property set after it is a fixed value applied
-                                    // to all tasks alike, not read from the document.
+                                    // dates. The owner, category and status set after it are read
+                                    // from the document; the other properties are fixed values
+                                    // applied to all tasks alike.
                                     Aspose.Email.Mapi.MapiTask task = new Aspose.Email.Mapi.MapiTask(subject, "", startDate, dueDate);
                                     task.History = Aspose.Email.Mapi.MapiTaskHistory.Assigned;
                                     task.LastUpdate = DateTime.Now;
@@ -346,10 +351,14 @@ namespace DorsaTra
                                     task.Users.LastDelegate = "";
                                     task.Users.Ownership = Aspose.Email.Mapi.MapiTaskOwnership.AssignersCopy;
 
-                                    task.Categories = new string[] { "category1", "category2", "category3" };
+                                    task.Categories = new string[] { category };
                                     task.Sensitivity = Aspose.Email.Storage.Pst.MapiSensitivity.Personal;
 
-                                    task.Status = Aspose.Email.Mapi.MapiTaskStatus.Complete;
+                                    // The status is read as a MAPI task status, by name or number
+                                    // ("Complete" or "2"); any other text leaves the task not started.
+                                    Aspose.Email.Mapi.MapiTaskStatus taskStatus;
+                                    Enum.TryParse(status, true, out taskStatus);
+                                    task.Status = taskStatus;
                                     task.EstimatedEffort = 5;
 
                                     // The task is written to a temp .msg file, added to the Tasks
@@ -571,6 +580,8 @@ namespace DorsaTra
                                     pstName = smldatapathsplt[0];
                                     pstName = pstName + "(" + pstCount + ")";
                                     pstCount++;
+                                    // The full file is finished before the next one is started.
+                                    outputPst.Dispose();
                                     // The new file is created next to the earlier ones in the same
                                     // output folder.
                                     outputPst = Aspose.Email.Storage.Pst.PersonalStorage.Create(global_var.destPath + "\\" + pstName + ".pst", Aspose.Email.Storage.Pst.FileFormatVersion.Unicode);
@@ -584,7 +595,13 @@ namespace DorsaTra
 
                                     if (!viewname.Name.Contains("\\"))
                                     {
-                                        if (viewname.Name.Contains("$"))
+                                        // The task and calendar views keep their fixed folders and
+                                        // container classes in the new file.
+                                        if (viewname.Name == "($ToDo)")
+                                            folderInfo = viewNamePath.AddSubFolder("Tasks", "IPF.Task");
+                                        else if (viewname.Name == "($Calendar)")
+                                            folderInfo = viewNamePath.AddSubFolder("Calendars", "IPF.Appointment");
+                                        else if (viewname.Name.Contains("$"))
                                         {
                                             // Example for a system name: "($Inbox)" gives "Inbox)"
                                             // after the "$", then "Inbox" after cutting at the
@@ -768,11 +785,16 @@ namespace DorsaTra
                             if (viewname.Name == "($Calendar)")
                             {
                                 // Calendar entries are built from the same five items as in All
-                                // mode and added to the Calendars folder.
-                                string from = document.GetItemValue("Form")[0];
-                                string type = document.GetItemValue("AppointmentType")[0];
-                                Aspose.Email.Mapi.MapiCalendar mapiCalendar = new Aspose.Email.Mapi.MapiCalendar(document.GetItemValue("location")[0], document.GetItemValue("subject")[0], document.GetItemValue("Form")[0], document.GetItemValue("StartDateTime")[0], document.GetItemValue("EndDateTime")[0]);
-                                folderInfo.AddMapiMessageItem(mapiCalendar);
+                                // mode and added to the Calendars folder. As there, an entry that
+                                // cannot be built is skipped but still counted.
+                                try
+                                {
+                                    string from = document.GetItemValue("Form")[0];
+                                    string type = document.GetItemValue("AppointmentType")[0];
+                                    Aspose.Email.Mapi.MapiCalendar mapiCalendar = new Aspose.Email.Mapi.MapiCalendar(document.GetItemValue("location")[0], document.GetItemValue("subject")[0], document.GetItemValue("Form")[0], document.GetItemValue("StartDateTime")[0], document.GetItemValue("EndDateTime")[0]);
+                                    folderInfo.AddMapiMessageItem(mapiCalendar);
+                                }
+                                catch { }
                             }
                             else if (viewname.Name == "($ToDo)")
                             {
@@ -800,8 +822,9 @@ namespace DorsaTra
                                     dueDate = DateTime.Today.AddDays(2 - DateTime.Today.Day);
                                 }
 
-                                // The task carries the subject and dates from the document; every
-                                // other property is the same fixed value as in All mode.
+                                // The task carries the subject, dates, owner, category and status
+                                // from the document; every other property is the same fixed value
+                                // as in All mode.
                                 Aspose.Email.Mapi.MapiTask task = new Aspose.Email.Mapi.MapiTask(subject, "", startDate, dueDate);
                                 task.History = Aspose.Email.Mapi.MapiTaskHistory.Assigned;
                                 task.LastUpdate = DateTime.Now;
@@ -810,10 +833,14 @@ namespace DorsaTra
                                 task.Users.LastDelegate = "";
                                 task.Users.Ownership = Aspose.Email.Mapi.MapiTaskOwnership.AssignersCopy;
 
-                                task.Categories = new string[] { "category1", "category2", "category3" };
+                                task.Categories = new string[] { category };
                                 task.Sensitivity = Aspose.Email.Storage.Pst.MapiSensitivity.Personal;
 
-                                task.Status = Aspose.Email.Mapi.MapiTaskStatus.Complete;
+                                // The status is read as a MAPI task status, by name or number
+                                // ("Complete" or "2"); any other text leaves the task not started.
+                                Aspose.Email.Mapi.MapiTaskStatus taskStatus;
+                                Enum.TryParse(status, true, out taskStatus);
+                                task.Status = taskStatus;
                                 task.EstimatedEffort = 5;
 
                                 // The task is staged as a temp .msg, added to the folder, and then
@@ -999,6 +1026,8 @@ namespace DorsaTra
                                     // "(" before the next pstCount is appended.
                                     pstName = pstName + "(" + pstCount + ")";
                                     pstCount++;
+                                    // The full file is finished before the next one is started.
+                                    outputPst.Dispose();
                                     outputPst = Aspose.Email.Storage.Pst.PersonalStorage.Create(global_var.destPath + "\\" + pstName + ".pst", Aspose.Email.Storage.Pst.FileFormatVersion.Unicode);
 
                                     viewNamePath = outputPst.RootFolder.GetSubFolder(fol);
@@ -1007,7 +1036,13 @@ namespace DorsaTra
 
                                     if (viewname.Name.Contains("\\") == false)
                                     {
-                                        if (viewname.Name.Contains("$"))
+                                        // The task and calendar views keep their fixed folders and
+                                        // container classes in the new file.
+                                        if (viewname.Name == "($ToDo)")
+                                            folderInfo = viewNamePath.AddSubFolder("Tasks", "IPF.Task");
+                                        else if (viewname.Name == "($Calendar)")
+                                            folderInfo = viewNamePath.AddSubFolder("Calendars", "IPF.Appointment");
+                                        else if (viewname.Name.Contains("$"))
                                         {
                                             // "$" names are trimmed between the "$" and the last
                                             // ")", so "($Drafts)" becomes "Drafts".
@@ -1300,6 +1335,8 @@ namespace DorsaTra
                                     // pstCount is appended.
                                     pstName = pstName + "(" + pstCount + ")";
                                     pstCount++;
+                                    // The full file is finished before the next one is started.
+                                    outputPst.Dispose();
                                     // The new PST goes into the same output folder as the earlier
                                     // ones.
                                     outputPst = Aspose.Email.Storage.Pst.PersonalStorage.Create(global_var.destPath + "\\" + pstName + ".pst", Aspose.Email.Storage.Pst.FileFormatVersion.Unicode);

@@ -218,7 +218,7 @@ namespace DorsaTra
             if (chkSplit.Checked == true)
             {
                 global_var.split = true;
-                global_var.splitSize = num_updwn.Value.ToString() + " " + cmb_size.SelectedItem.ToString();
+                global_var.splitSize = num_updwn.Value.ToString() + " " + cmb_size.Text;
             }
 
             global_var.wait = false;

@@ -19,10 +19,14 @@ namespace Aspose.Email.Mapi
         AssignersCopy
     }
 
+    // MAPI's task status numbers, which MsgKit's TaskStatus shares.
     public enum MapiTaskStatus
     {
-        NotStarted,
-        Complete
+        NotStarted = 0,
+        InProgress = 1,
+        Complete = 2,
+        Waiting = 3,
+        Deferred = 4
     }
 
     public enum TaskSaveFormat
@@ -146,14 +150,14 @@ namespace Aspose.Email.Mapi
                 task.StartDate = start;
                 task.DueDate = due;
                 task.Owner = Users.Owner;
-                task.Status = Status == MapiTaskStatus.Complete ? MsgKit.Enums.TaskStatus.Completed : MsgKit.Enums.TaskStatus.NotStarted;
+                task.Status = (MsgKit.Enums.TaskStatus)Status;
                 task.Save(path);
             }
         }
 
         internal override string[] Record()
         {
-            return new string[] { "IPM.Task", subject, Text(start), Text(due), Users.Owner, Status.ToString() };
+            return new string[] { "IPM.Task", subject, Text(start), Text(due), Users.Owner, Status.ToString(), string.Join(", ", Categories) };
         }
     }
 }

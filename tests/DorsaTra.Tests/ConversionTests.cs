@@ -104,24 +104,34 @@ namespace DorsaTra.Tests
             Assert.True(global_var.countComplt);
             Assert.DoesNotContain(records, r => r.Contains("All view") || r.Contains("Person") || r.Contains("Rule"));
             Assert.Equal(mode != "Deleted", records.Any(r => r[0] == "db/Tasks" && r[1] == "IPM.Task"));
+            // Every staged .msg is deleted once its item is in the PST.
+            Assert.Empty(new[] { "MelbeVex", "todomsg" }.SelectMany(d => Directory.GetFiles(Path.Combine(Path.GetTempPath(), d), "*.msg", SearchOption.AllDirectories)));
         }
 
         [Fact]
         public void AllConvertsMemosCalendarEntriesAndTasks()
         {
-            string staged = Path.Combine(Path.GetTempPath(), "MelbeVex", "($Inbox)", "Q3 plan.msg");
             string[][] items = Items(Convert("All", false, null, Database("db"))["db.pst"]);
 
             // The canonical sender and recipient become placeholder addresses; of the attachments,
             // "docs\..\report.pdf" lands as report.pdf, and ".." and "" are skipped.
             Assert.Equal(new[] { "db/Inbox", "IPM.Note", "Q3 plan", "Ann Lee <AnnLee@domain.com>", "Bob Ray@email.com; Bob Ray <BobRay@domain.com>", "2024-03-01 09:30:00", "<p>Hello</p>", "report.pdf:aGVsbG8=" }, items[0]);
             Assert.True(File.Exists(Path.Combine(Path.GetTempPath(), "PST_Attachments", "report.pdf")));
-            Assert.False(File.Exists(staged));
             // A sender that is no address falls back; a plain body keeps its lines and bullets.
             Assert.Equal("contact@email.com", items[1][3]);
             Assert.Equal("one<br><li> two", items[1][6]);
             Assert.Contains(new[] { "db/Calendars", "IPM.Appointment", "Meeting", "Room 4", "2024-03-05 10:00:00", "2024-03-05 11:00:00", "Appointment" }, items);
-            Assert.Contains(new[] { "db/Tasks", "IPM.Task", "Report", "2024-03-04 00:00:00", "2024-03-08 00:00:00", "Bob Ray", "Complete" }, items);
+            Assert.Contains(new[] { "db/Tasks", "IPM.Task", "Report", "2024-03-04 00:00:00", "2024-03-08 00:00:00", "Bob Ray", "InProgress", "Work" }, items);
+        }
+
+        [Theory]
+        [InlineData("All")]
+        [InlineData("ExDeleted")]
+        public void ACalendarEntryWithoutItsDatesIsSkippedAndTheRestConverted(string mode)
+        {
+            string db = Database("db", View("($Calendar)", false, "<document><item name=\"Subject\">No dates</item></document>", Calendar));
+
+            Assert.Equal(new[] { "Meeting" }, Items(Convert(mode, false, null, db)["db.pst"]).Select(r => r[2]));
         }
 
         [Fact]
@@ -139,17 +149,26 @@ namespace DorsaTra.Tests
             Assert.Equal(new[] { "two", "two/Trash" }, Folders(separate["two.pst"]));
         }
 
-        [Fact]
-        public void SplitStartsANumberedPstWithTheFolderPathRebuilt()
+        [Theory]
+        [InlineData("All", "Projects\\Archive", "archive,archive/Projects,archive/Projects/Archive")]
+        [InlineData("All", "($ToDo)", "archive,archive/Tasks")]
+        [InlineData("All", "($Calendar)", "archive,archive/Calendars")]
+        [InlineData("ExDeleted", "($ToDo)", "archive,archive/Tasks")]
+        [InlineData("ExDeleted", "($Calendar)", "archive,archive/Calendars")]
+        public void SplitStartsANumberedPstWithTheFolderPathRebuilt(string mode, string view, string folders)
         {
-            string archive = Database("archive", View("Projects\\Archive", true, Memo("First"), Memo("Second")));
+            string Document(string subject) => view == "($ToDo)" ? Task.Replace(">Report<", ">" + subject + "<")
+                : view == "($Calendar)" ? Calendar.Replace(">Meeting<", ">" + subject + "<") : Memo(subject);
+            string archive = Database("archive", View(view, view.StartsWith("Projects"), Document("First"), Document("Second")));
 
-            Dictionary<string, string[][]> psts = Convert("All", false, "0 MB", archive);
+            Dictionary<string, string[][]> psts = Convert(mode, false, "0 MB", archive);
 
             Assert.Equal(new[] { "archive(1).pst", "archive(2).pst", "archive.pst" }, psts.Keys.OrderBy(k => k));
             Assert.Equal("First", Items(psts["archive.pst"]).Single()[2]);
-            Assert.Equal(new[] { "archive", "archive/Projects", "archive/Projects/Archive" }, Folders(psts["archive(1).pst"]));
-            Assert.Equal("Second", Items(psts["archive(1).pst"]).Single()[2]);
+            Assert.Equal(folders.Split(','), Folders(psts["archive(1).pst"]));
+            string[] second = Items(psts["archive(1).pst"]).Single();
+            Assert.Equal(folders.Split(',').Last(), second[0]);
+            Assert.Equal("Second", second[2]);
         }
     }
 }

@@ -1,4 +1,5 @@
 using Microsoft.Win32;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -6,8 +7,9 @@ namespace DorsaTra.Tests
 {
     public class FormTests
     {
-        // Sets the options as a user does and clicks OK; returns the form.
-        static FormFolder ChooseOptions(string radio, bool separate, bool split)
+        // Sets the options as a user does, choosing the unit from the list or typing it over the
+        // one shown, and clicks OK; returns the form.
+        static FormFolder ChooseOptions(string radio, bool separate, bool split, bool typeUnit = false)
         {
             FormFolder form = new FormFolder();
             form.Show();
@@ -17,7 +19,11 @@ namespace DorsaTra.Tests
             Ui.Find<CheckBox>(form, "chkb_separate").Checked = separate;
             Ui.Find<CheckBox>(form, "chkSplit").Checked = split;
             Ui.Find<NumericUpDown>(form, "num_updwn").Value = 2;
-            Ui.Find<ComboBox>(form, "cmb_size").SelectedItem = "GB";
+            ComboBox unit = Ui.Find<ComboBox>(form, "cmb_size");
+            if (typeUnit)
+                ((TextBox)typeof(ComboBox).GetField("textbox_ctrl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(unit)).Text = "GB";
+            else
+                unit.SelectedItem = "GB";
             Ui.Find<Button>(form, "btnOK").PerformClick();
             return form;
         }
@@ -40,6 +46,9 @@ namespace DorsaTra.Tests
 
             ChooseOptions("rdbDeleted", false, false);
             Assert.Equal("Deleted", global_var.folderType);
+
+            ChooseOptions("rdbAll", false, true, typeUnit: true);
+            Assert.Equal("2 GB", global_var.splitSize);
         }
 
         [Theory]
