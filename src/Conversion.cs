@@ -75,11 +75,11 @@ namespace DorsaTra
             Aspose.Email.Storage.Pst.PersonalStorage outputPst=null;
             String pstName = null;
 
-            // folderInfo is the PST folder receiving the items of the current view. viewNamePath
+            // folderInfo is the PST folder receiving the items of the current view. rootFolder
             // is the root folder of the current database inside the current PST. Both carry over
             // from view to view and are rebuilt after a split.
             Aspose.Email.Storage.Pst.FolderInfo folderInfo = null;
-            Aspose.Email.Storage.Pst.FolderInfo viewNamePath = null;
+            Aspose.Email.Storage.Pst.FolderInfo rootFolder = null;
 
             // Single-file mode creates one Unicode PST, Converted_PST.pst, before the loop; each
             // database then gets its own root folder inside that file instead of a PST of its own.
@@ -110,11 +110,11 @@ namespace DorsaTra
                 }
 
                 //Creates a Folder in PST file if not exists
-                viewNamePath = outputPst.RootFolder.GetSubFolder(fol);
+                rootFolder = outputPst.RootFolder.GetSubFolder(fol);
                 // Reusing an existing root folder matters in single-file mode, where two databases
                 // with the same base name end up sharing one.
-                if (viewNamePath == null)
-                    viewNamePath = outputPst.RootFolder.AddSubFolder(fol);
+                if (rootFolder == null)
+                    rootFolder = outputPst.RootFolder.AddSubFolder(fol);
 
                 //Gets views from Notes Database(NSF)
                 NotesSession session = new NotesSession();
@@ -178,9 +178,9 @@ namespace DorsaTra
                                     // These system folders sit directly under the database root
                                     // folder and are reused if an earlier database in the same PST
                                     // already created them.
-                                    folderInfo = viewNamePath.GetSubFolder(newpath);
+                                    folderInfo = rootFolder.GetSubFolder(newpath);
                                     if (folderInfo == null)
-                                        folderInfo = viewNamePath.AddSubFolder(newpath);
+                                        folderInfo = rootFolder.AddSubFolder(newpath);
 
                                     // GetView fetches the view again by name, and its first
                                     // document starts the item loop below. When the view cannot be
@@ -203,26 +203,26 @@ namespace DorsaTra
                                     // creates "Projects", then reuses or creates "Archive" under
                                     // it, leaving folderInfo on the deepest level.
                                     var fsub = viewname.Name.Split('\\');
-                                    folderInfo = viewNamePath;
-                                    Aspose.Email.Storage.Pst.FolderInfo viewNamePath1 = folderInfo;
+                                    folderInfo = rootFolder;
+                                    Aspose.Email.Storage.Pst.FolderInfo subFolder = folderInfo;
 
                                     foreach (String sub in fsub)
                                     {
-                                        viewNamePath1 = folderInfo.GetSubFolder(sub);
+                                        subFolder = folderInfo.GetSubFolder(sub);
 
-                                        if (viewNamePath1 == null)
+                                        if (subFolder == null)
                                             folderInfo = folderInfo.AddSubFolder(sub);
                                         else
-                                            folderInfo = viewNamePath1;
+                                            folderInfo = subFolder;
                                     }
                                 }
                                 else
                                 {
                                     // A flat folder name maps one-to-one onto a subfolder of the
                                     // database root.
-                                    folderInfo = viewNamePath.GetSubFolder(viewname.Name);
+                                    folderInfo = rootFolder.GetSubFolder(viewname.Name);
                                     if (folderInfo == null)
-                                        folderInfo = viewNamePath.AddSubFolder(viewname.Name);
+                                        folderInfo = rootFolder.AddSubFolder(viewname.Name);
                                 }
 
                                 // Starts the item loop the same way as for the system folders; a
@@ -244,9 +244,9 @@ namespace DorsaTra
                                 // "($Drafts)" gives "Drafts" the same way.
                                 path1 = viewname.Name.Substring(viewname.Name.IndexOf("(") + 1, viewname.Name.LastIndexOf(")") - 1);
                                 path1 = path1.Replace("$", "");
-                                folderInfo = viewNamePath.GetSubFolder(path1);
+                                folderInfo = rootFolder.GetSubFolder(path1);
                                 if (folderInfo == null)
-                                    folderInfo = viewNamePath.AddSubFolder(path1);
+                                    folderInfo = rootFolder.AddSubFolder(path1);
 
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
@@ -260,9 +260,9 @@ namespace DorsaTra
                                 // The task view maps to a fixed folder named Tasks. The IPF.Task
                                 // container class is applied only when the folder is created, so
                                 // an existing Tasks folder keeps whatever class it had.
-                                folderInfo = viewNamePath.GetSubFolder("Tasks");
+                                folderInfo = rootFolder.GetSubFolder("Tasks");
                                 if (folderInfo == null)
-                                    folderInfo = viewNamePath.AddSubFolder("Tasks", "IPF.Task");
+                                    folderInfo = rootFolder.AddSubFolder("Tasks", "IPF.Task");
 
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
@@ -274,9 +274,9 @@ namespace DorsaTra
                             {
                                 // Calendar entries go to a fixed Calendars folder, created with
                                 // the IPF.Appointment container class when missing.
-                                folderInfo = viewNamePath.GetSubFolder("Calendars");
+                                folderInfo = rootFolder.GetSubFolder("Calendars");
                                 if (folderInfo == null)
-                                    folderInfo = viewNamePath.AddSubFolder("Calendars", "IPF.Appointment");
+                                    folderInfo = rootFolder.AddSubFolder("Calendars", "IPF.Appointment");
 
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
@@ -295,7 +295,7 @@ namespace DorsaTra
                                 // is skipped silently but still counted.
                                 try
                                 {
-                                    string from = document.GetItemValue("Form")[0];
+                                    string form = document.GetItemValue("Form")[0];
                                     string type = document.GetItemValue("AppointmentType")[0];
                                     // The MapiCalendar is built from the location, subject, Form,
                                     // StartDateTime and EndDateTime items in that order, each
@@ -377,13 +377,13 @@ namespace DorsaTra
                             {
                                 // Defaults for when the reads below fail: empty strings for
                                 // sender, subject, recipient and plain body, and the current time
-                                // for dt1.
+                                // for postedDate.
                                 string sender = "";
                                 string subject = "";
                                 string tomailID = "";
-                                string body4 = "";
+                                string plainBody = "";
 
-                                DateTime dt1 = DateTime.Now;
+                                DateTime postedDate = DateTime.Now;
 
 
                                 // One try covers all five reads in the order from, subject,
@@ -395,8 +395,8 @@ namespace DorsaTra
                                     sender = document.GetItemValue("from")[0];
                                     subject = document.GetItemValue("subject")[0];
                                     tomailID = document.GetItemValue("sendto")[0];
-                                    body4 = document.GetItemValue("body")[0];
-                                    dt1 = document.GetItemValue("PostedDate")[0];
+                                    plainBody = document.GetItemValue("body")[0];
+                                    postedDate = document.GetItemValue("PostedDate")[0];
                                     
                                 }
                                 catch { }
@@ -508,13 +508,13 @@ namespace DorsaTra
                                     // Plain-text fallback: each newline becomes "<br>" and each
                                     // middle dot becomes "<li>". Example: "Notes\n· one" turns
                                     // into "Notes<br><li> one".
-                                    meMessage.HtmlBody = body4.Replace("\n", "<br>").Replace("·", "<li>");
+                                    meMessage.HtmlBody = plainBody.Replace("\n", "<br>").Replace("·", "<li>");
                                 }
                                 //adding Attachments
                                 if (document.HasEmbedded == true && document.HasItem("$File"))
                                 {
-                                    object[] bodyIU = (object[])document.Items;
-                                    foreach (NotesItem itm in bodyIU)
+                                    object[] items = (object[])document.Items;
+                                    foreach (NotesItem itm in items)
                                     {
 
                                         if (IT_TYPE.ATTACHMENT == itm.type)
@@ -572,12 +572,12 @@ namespace DorsaTra
                                 // started and the rest of this view continues in it.
                                 if (Convert.ToDouble(fi.Length) >= sizesplt)
                                 {
-                                    String[] smldatapathsplt;
+                                    String[] nameParts;
                                     // Numbering example: "archive" becomes "archive(1)". On the
                                     // next split, "archive(1)" is cut at "(" back to "archive" and
                                     // becomes "archive(2)" with the next pstCount.
-                                    smldatapathsplt = pstName.Split('(');
-                                    pstName = smldatapathsplt[0];
+                                    nameParts = pstName.Split('(');
+                                    pstName = nameParts[0];
                                     pstName = pstName + "(" + pstCount + ")";
                                     pstCount++;
                                     // The full file is finished before the next one is started.
@@ -589,18 +589,18 @@ namespace DorsaTra
                                     // The new file starts empty, so the database root folder and
                                     // the current view's folder path are built again before the
                                     // next item is added.
-                                    viewNamePath = outputPst.RootFolder.GetSubFolder(fol);
-                                    if (viewNamePath == null)
-                                        viewNamePath = outputPst.RootFolder.AddSubFolder(fol);
+                                    rootFolder = outputPst.RootFolder.GetSubFolder(fol);
+                                    if (rootFolder == null)
+                                        rootFolder = outputPst.RootFolder.AddSubFolder(fol);
 
                                     if (!viewname.Name.Contains("\\"))
                                     {
                                         // The task and calendar views keep their fixed folders and
                                         // container classes in the new file.
                                         if (viewname.Name == "($ToDo)")
-                                            folderInfo = viewNamePath.AddSubFolder("Tasks", "IPF.Task");
+                                            folderInfo = rootFolder.AddSubFolder("Tasks", "IPF.Task");
                                         else if (viewname.Name == "($Calendar)")
-                                            folderInfo = viewNamePath.AddSubFolder("Calendars", "IPF.Appointment");
+                                            folderInfo = rootFolder.AddSubFolder("Calendars", "IPF.Appointment");
                                         else if (viewname.Name.Contains("$"))
                                         {
                                             // Example for a system name: "($Inbox)" gives "Inbox)"
@@ -608,15 +608,15 @@ namespace DorsaTra
                                             // last ")". "($Sent)" gives "Sent".
                                             string newname = viewname.Name.Substring(viewname.Name.IndexOf("$") + 1);
                                             newname = newname.Substring(0, newname.LastIndexOf(")"));
-                                            folderInfo = viewNamePath.GetSubFolder(newname);
+                                            folderInfo = rootFolder.GetSubFolder(newname);
                                             if (folderInfo == null)
-                                                folderInfo = viewNamePath.AddSubFolder(newname);
+                                                folderInfo = rootFolder.AddSubFolder(newname);
                                         }
                                         else
                                         {
-                                            folderInfo = viewNamePath.GetSubFolder(viewname.Name);
+                                            folderInfo = rootFolder.GetSubFolder(viewname.Name);
                                             if (folderInfo == null)
-                                                folderInfo = viewNamePath.AddSubFolder(viewname.Name);
+                                                folderInfo = rootFolder.AddSubFolder(viewname.Name);
                                         }
                                     }
                                     else
@@ -624,17 +624,17 @@ namespace DorsaTra
                                         // Nested folder names are rebuilt level by level, the same
                                         // way as when the view was first opened.
                                         var fsub = viewname.Name.Split('\\');
-                                        folderInfo = viewNamePath;
-                                        Aspose.Email.Storage.Pst.FolderInfo viewNamePath1 = folderInfo;
+                                        folderInfo = rootFolder;
+                                        Aspose.Email.Storage.Pst.FolderInfo subFolder = folderInfo;
 
                                         foreach (String sub in fsub)
                                         {
-                                            viewNamePath1 = folderInfo.GetSubFolder(sub);
+                                            subFolder = folderInfo.GetSubFolder(sub);
 
-                                            if (viewNamePath1 == null)
+                                            if (subFolder == null)
                                                 folderInfo = folderInfo.AddSubFolder(sub);
                                             else
-                                                folderInfo = viewNamePath1;
+                                                folderInfo = subFolder;
                                         }
                                     }
 
@@ -681,9 +681,9 @@ namespace DorsaTra
                                     // Substring(1, 9) is "$JunkMail", which becomes "JunkMail".
                                     newpath = viewname.Name.Substring(viewname.Name.IndexOf("(") + 1, viewname.Name.LastIndexOf(")") - 1);
                                     newpath = newpath.Replace("$", "");
-                                    folderInfo = viewNamePath.GetSubFolder(newpath);
+                                    folderInfo = rootFolder.GetSubFolder(newpath);
                                     if (folderInfo == null)
-                                        folderInfo = viewNamePath.AddSubFolder(newpath);
+                                        folderInfo = rootFolder.AddSubFolder(newpath);
 
                                     view = db.GetView(viewname.Name);
                                     if (view != null)
@@ -703,24 +703,24 @@ namespace DorsaTra
                                 if (viewname.Name.Contains("\\") == true)
                                 {
                                     var fsub = viewname.Name.Split('\\');
-                                    folderInfo = viewNamePath;
-                                    Aspose.Email.Storage.Pst.FolderInfo viewNamePath1 = folderInfo;
+                                    folderInfo = rootFolder;
+                                    Aspose.Email.Storage.Pst.FolderInfo subFolder = folderInfo;
 
                                     foreach (String sub in fsub)
                                     {
-                                        viewNamePath1 = folderInfo.GetSubFolder(sub);
+                                        subFolder = folderInfo.GetSubFolder(sub);
 
-                                        if (viewNamePath1 == null)
+                                        if (subFolder == null)
                                             folderInfo = folderInfo.AddSubFolder(sub);
                                         else
-                                            folderInfo = viewNamePath1;
+                                            folderInfo = subFolder;
                                     }
                                 }
                                 else
                                 {
-                                    folderInfo = viewNamePath.GetSubFolder(viewname.Name);
+                                    folderInfo = rootFolder.GetSubFolder(viewname.Name);
                                     if (folderInfo == null)
-                                        folderInfo = viewNamePath.AddSubFolder(viewname.Name);
+                                        folderInfo = rootFolder.AddSubFolder(viewname.Name);
                                 }
 
                                 // As in All mode, a view that cannot be found leaves document null
@@ -741,9 +741,9 @@ namespace DorsaTra
                                 // All mode.
                                 path1 = viewname.Name.Substring(viewname.Name.IndexOf("(") + 1, viewname.Name.LastIndexOf(")") - 1);
                                 path1 = path1.Replace("$", "");
-                                folderInfo = viewNamePath.GetSubFolder(path1);
+                                folderInfo = rootFolder.GetSubFolder(path1);
                                 if (folderInfo == null)
-                                    folderInfo = viewNamePath.AddSubFolder(path1);
+                                    folderInfo = rootFolder.AddSubFolder(path1);
 
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
@@ -755,9 +755,9 @@ namespace DorsaTra
                             if (viewname.Name == "($ToDo)")
                             {
                                 // Tasks folder with the IPF.Task class, created only when missing.
-                                folderInfo = viewNamePath.GetSubFolder("Tasks");
+                                folderInfo = rootFolder.GetSubFolder("Tasks");
                                 if (folderInfo == null)
-                                    folderInfo = viewNamePath.AddSubFolder("Tasks", "IPF.Task");
+                                    folderInfo = rootFolder.AddSubFolder("Tasks", "IPF.Task");
 
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
@@ -769,9 +769,9 @@ namespace DorsaTra
                             {
                                 // Calendars folder with the IPF.Appointment class, created only
                                 // when missing.
-                                folderInfo = viewNamePath.GetSubFolder("Calendars");
+                                folderInfo = rootFolder.GetSubFolder("Calendars");
                                 if (folderInfo == null)
-                                    folderInfo = viewNamePath.AddSubFolder("Calendars", "IPF.Appointment");
+                                    folderInfo = rootFolder.AddSubFolder("Calendars", "IPF.Appointment");
 
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
@@ -789,7 +789,7 @@ namespace DorsaTra
                                 // cannot be built is skipped but still counted.
                                 try
                                 {
-                                    string from = document.GetItemValue("Form")[0];
+                                    string form = document.GetItemValue("Form")[0];
                                     string type = document.GetItemValue("AppointmentType")[0];
                                     Aspose.Email.Mapi.MapiCalendar mapiCalendar = new Aspose.Email.Mapi.MapiCalendar(document.GetItemValue("location")[0], document.GetItemValue("subject")[0], document.GetItemValue("Form")[0], document.GetItemValue("StartDateTime")[0], document.GetItemValue("EndDateTime")[0]);
                                     folderInfo.AddMapiMessageItem(mapiCalendar);
@@ -856,9 +856,9 @@ namespace DorsaTra
                                 string sender = "";
                                 string subject = "";
                                 string tomailID = "";
-                                string body4 = "";
+                                string plainBody = "";
 
-                                DateTime dt1 = DateTime.Now;
+                                DateTime postedDate = DateTime.Now;
 
 
                                 // The five reads share one try, so the first failure leaves that
@@ -868,8 +868,8 @@ namespace DorsaTra
                                     sender = document.GetItemValue("from")[0];
                                     subject = document.GetItemValue("subject")[0];
                                     tomailID = document.GetItemValue("sendto")[0];
-                                    body4 = document.GetItemValue("body")[0];
-                                    dt1 = document.GetItemValue("PostedDate")[0];
+                                    plainBody = document.GetItemValue("body")[0];
+                                    postedDate = document.GetItemValue("PostedDate")[0];
                                 }
                                 catch { }
                                 // The canonical names are split at "/", and element 0 holds the
@@ -960,7 +960,7 @@ namespace DorsaTra
                                     session.ConvertMime = true;
                                     // Newlines become "<br>" and middle dots become "<li>", as in
                                     // All mode.
-                                    meMessage.HtmlBody = body4.Replace("\n", "<br>").Replace("·", "<li>");
+                                    meMessage.HtmlBody = plainBody.Replace("\n", "<br>").Replace("·", "<li>");
                                 }
 
                                 //adding Attachments
@@ -968,8 +968,8 @@ namespace DorsaTra
                                 {
                                     // Only items of attachment type are extracted; their first
                                     // value names the attachment.
-                                    object[] bodyIU = (object[])document.Items;
-                                    foreach (NotesItem itm in bodyIU)
+                                    object[] items = (object[])document.Items;
+                                    foreach (NotesItem itm in items)
                                     {
 
                                         if (IT_TYPE.ATTACHMENT == itm.type)
@@ -1019,9 +1019,9 @@ namespace DorsaTra
                                 // folder path of the current view in it.
                                 if (Convert.ToDouble(fi.Length) >= sizesplt)
                                 {
-                                    String[] smldatapathsplt;
-                                    smldatapathsplt = pstName.Split('(');
-                                    pstName = smldatapathsplt[0];
+                                    String[] nameParts;
+                                    nameParts = pstName.Split('(');
+                                    pstName = nameParts[0];
                                     // "name(n)" numbering: any earlier "(n)" suffix is cut off at
                                     // "(" before the next pstCount is appended.
                                     pstName = pstName + "(" + pstCount + ")";
@@ -1030,33 +1030,33 @@ namespace DorsaTra
                                     outputPst.Dispose();
                                     outputPst = Aspose.Email.Storage.Pst.PersonalStorage.Create(global_var.destPath + "\\" + pstName + ".pst", Aspose.Email.Storage.Pst.FileFormatVersion.Unicode);
 
-                                    viewNamePath = outputPst.RootFolder.GetSubFolder(fol);
-                                    if (viewNamePath == null)
-                                        viewNamePath = outputPst.RootFolder.AddSubFolder(fol);
+                                    rootFolder = outputPst.RootFolder.GetSubFolder(fol);
+                                    if (rootFolder == null)
+                                        rootFolder = outputPst.RootFolder.AddSubFolder(fol);
 
                                     if (viewname.Name.Contains("\\") == false)
                                     {
                                         // The task and calendar views keep their fixed folders and
                                         // container classes in the new file.
                                         if (viewname.Name == "($ToDo)")
-                                            folderInfo = viewNamePath.AddSubFolder("Tasks", "IPF.Task");
+                                            folderInfo = rootFolder.AddSubFolder("Tasks", "IPF.Task");
                                         else if (viewname.Name == "($Calendar)")
-                                            folderInfo = viewNamePath.AddSubFolder("Calendars", "IPF.Appointment");
+                                            folderInfo = rootFolder.AddSubFolder("Calendars", "IPF.Appointment");
                                         else if (viewname.Name.Contains("$"))
                                         {
                                             // "$" names are trimmed between the "$" and the last
                                             // ")", so "($Drafts)" becomes "Drafts".
                                             string newname = viewname.Name.Substring(viewname.Name.IndexOf("$") + 1);
                                             newname = newname.Substring(0, newname.LastIndexOf(")"));
-                                            folderInfo = viewNamePath.GetSubFolder(newname);
+                                            folderInfo = rootFolder.GetSubFolder(newname);
                                             if (folderInfo == null)
-                                                folderInfo = viewNamePath.AddSubFolder(newname);
+                                                folderInfo = rootFolder.AddSubFolder(newname);
                                         }
                                         else
                                         {
-                                            folderInfo = viewNamePath.GetSubFolder(viewname.Name);
+                                            folderInfo = rootFolder.GetSubFolder(viewname.Name);
                                             if (folderInfo == null)
-                                                folderInfo = viewNamePath.AddSubFolder(viewname.Name);
+                                                folderInfo = rootFolder.AddSubFolder(viewname.Name);
                                         }
                                     }
                                     else
@@ -1064,17 +1064,17 @@ namespace DorsaTra
                                         // Nested names are recreated level by level under the new
                                         // root folder.
                                         string[] fsub = viewname.Name.Split('\\');
-                                        folderInfo = viewNamePath;
-                                        Aspose.Email.Storage.Pst.FolderInfo viewNamePath1 = folderInfo;
+                                        folderInfo = rootFolder;
+                                        Aspose.Email.Storage.Pst.FolderInfo subFolder = folderInfo;
 
                                         foreach (String sub in fsub)
                                         {
-                                            viewNamePath1 = folderInfo.GetSubFolder(sub);
+                                            subFolder = folderInfo.GetSubFolder(sub);
 
-                                            if (viewNamePath1 == null)
+                                            if (subFolder == null)
                                                 folderInfo = folderInfo.AddSubFolder(sub);
                                             else
-                                                folderInfo = viewNamePath1;
+                                                folderInfo = subFolder;
                                         }
                                     }
 
@@ -1117,9 +1117,9 @@ namespace DorsaTra
                                 // folders in All mode.
                                 newpath = viewname.Name.Substring(viewname.Name.IndexOf("(") + 1, viewname.Name.LastIndexOf(")") - 1);
                                 newpath = newpath.Replace("$", "");
-                                folderInfo = viewNamePath.GetSubFolder(newpath);
+                                folderInfo = rootFolder.GetSubFolder(newpath);
                                 if (folderInfo == null)
-                                    folderInfo = viewNamePath.AddSubFolder(newpath);
+                                    folderInfo = rootFolder.AddSubFolder(newpath);
 
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
@@ -1137,24 +1137,24 @@ namespace DorsaTra
                                 if (viewname.Name.Contains("\\") == true)
                                 {
                                     var fsub = viewname.Name.Split('\\');
-                                    folderInfo = viewNamePath;
-                                    Aspose.Email.Storage.Pst.FolderInfo viewNamePath1 = folderInfo;
+                                    folderInfo = rootFolder;
+                                    Aspose.Email.Storage.Pst.FolderInfo subFolder = folderInfo;
 
                                     foreach (String sub in fsub)
                                     {
-                                        viewNamePath1 = folderInfo.GetSubFolder(sub);
+                                        subFolder = folderInfo.GetSubFolder(sub);
 
-                                        if (viewNamePath1 == null)
+                                        if (subFolder == null)
                                             folderInfo = folderInfo.AddSubFolder(sub);
                                         else
-                                            folderInfo = viewNamePath1;
+                                            folderInfo = subFolder;
                                     }
                                 }
                                 else
                                 {
-                                    folderInfo = viewNamePath.GetSubFolder(viewname.Name);
+                                    folderInfo = rootFolder.GetSubFolder(viewname.Name);
                                     if (folderInfo == null)
-                                        folderInfo = viewNamePath.AddSubFolder(viewname.Name);
+                                        folderInfo = rootFolder.AddSubFolder(viewname.Name);
                                 }
 
                                 // A missing view leaves document null, so nothing is converted
@@ -1171,9 +1171,9 @@ namespace DorsaTra
                             string sender = "";
                             string subject = "";
                             string tomailID = "";
-                            string body4 = "";
+                            string plainBody = "";
 
-                            DateTime dt1 = DateTime.Now;
+                            DateTime postedDate = DateTime.Now;
                             // The five reads share one try, and the first failure leaves that
                             // field and all later ones at their defaults.
                             try
@@ -1181,8 +1181,8 @@ namespace DorsaTra
                                 sender = document.GetItemValue("from")[0];
                                 subject = document.GetItemValue("subject")[0];
                                 tomailID = document.GetItemValue("sendto")[0];
-                                body4 = document.GetItemValue("body")[0];
-                                dt1 = document.GetItemValue("PostedDate")[0];
+                                plainBody = document.GetItemValue("body")[0];
+                                postedDate = document.GetItemValue("PostedDate")[0];
                             }
                             catch { }
 
@@ -1270,7 +1270,7 @@ namespace DorsaTra
                             {
                                 session.ConvertMime = true;
                                 // Newlines become "<br>" and middle dots become "<li>".
-                                meMessage.HtmlBody = body4.Replace("\n", "<br>").Replace("·", "<li>");
+                                meMessage.HtmlBody = plainBody.Replace("\n", "<br>").Replace("·", "<li>");
                             }
 
                             //adding Attachments
@@ -1278,8 +1278,8 @@ namespace DorsaTra
                             {
                                 // Attachment-type items are scanned only when the document has
                                 // embedded objects and a $File item.
-                                object[] bodyIU = (object[])document.Items;
-                                foreach (NotesItem itm in bodyIU)
+                                object[] items = (object[])document.Items;
+                                foreach (NotesItem itm in items)
                                 {
 
                                     if (IT_TYPE.ATTACHMENT == itm.type)
@@ -1328,9 +1328,9 @@ namespace DorsaTra
                                 // documents of this view.
                                 if (Convert.ToDouble(fi.Length) >= sizesplt)
                                 {
-                                    String[] smldatapathsplt;
-                                    smldatapathsplt = pstName.Split('(');
-                                    pstName = smldatapathsplt[0];
+                                    String[] nameParts;
+                                    nameParts = pstName.Split('(');
+                                    pstName = nameParts[0];
                                     // The base name is recovered by cutting at "(", then the next
                                     // pstCount is appended.
                                     pstName = pstName + "(" + pstCount + ")";
@@ -1341,9 +1341,9 @@ namespace DorsaTra
                                     // ones.
                                     outputPst = Aspose.Email.Storage.Pst.PersonalStorage.Create(global_var.destPath + "\\" + pstName + ".pst", Aspose.Email.Storage.Pst.FileFormatVersion.Unicode);
 
-                                    viewNamePath = outputPst.RootFolder.GetSubFolder(fol);
-                                    if (viewNamePath == null)
-                                        viewNamePath = outputPst.RootFolder.AddSubFolder(fol);
+                                    rootFolder = outputPst.RootFolder.GetSubFolder(fol);
+                                    if (rootFolder == null)
+                                        rootFolder = outputPst.RootFolder.AddSubFolder(fol);
 
                                     if (viewname.Name.Contains("\\") == false)
                                     {
@@ -1353,15 +1353,15 @@ namespace DorsaTra
                                             // folder name used before the split.
                                             string newname = viewname.Name.Substring(viewname.Name.IndexOf("$") + 1);
                                             newname = newname.Substring(0, newname.LastIndexOf(")"));
-                                            folderInfo = viewNamePath.GetSubFolder(newname);
+                                            folderInfo = rootFolder.GetSubFolder(newname);
                                             if (folderInfo == null)
-                                                folderInfo = viewNamePath.AddSubFolder(newname);
+                                                folderInfo = rootFolder.AddSubFolder(newname);
                                         }
                                         else
                                         {
-                                            folderInfo = viewNamePath.GetSubFolder(viewname.Name);
+                                            folderInfo = rootFolder.GetSubFolder(viewname.Name);
                                             if (folderInfo == null)
-                                                folderInfo = viewNamePath.AddSubFolder(viewname.Name);
+                                                folderInfo = rootFolder.AddSubFolder(viewname.Name);
                                         }
                                     }
                                     else
@@ -1369,17 +1369,17 @@ namespace DorsaTra
                                         // Nested "Deleted Items" paths are recreated level by
                                         // level in the new file.
                                         var fsub = viewname.Name.Split('\\');
-                                        folderInfo = viewNamePath;
-                                        Aspose.Email.Storage.Pst.FolderInfo viewNamePath1 = folderInfo;
+                                        folderInfo = rootFolder;
+                                        Aspose.Email.Storage.Pst.FolderInfo subFolder = folderInfo;
 
                                         foreach (String sub in fsub)
                                         {
-                                            viewNamePath1 = folderInfo.GetSubFolder(sub);
+                                            subFolder = folderInfo.GetSubFolder(sub);
 
-                                            if (viewNamePath1 == null)
+                                            if (subFolder == null)
                                                 folderInfo = folderInfo.AddSubFolder(sub);
                                             else
-                                                folderInfo = viewNamePath1;
+                                                folderInfo = subFolder;
                                         }
                                     }
 
@@ -1446,33 +1446,33 @@ namespace DorsaTra
                 // ($Trash).
                 if (global_var.folderType == "All")
                 {
-                    foreach (NotesView viewNames in db.Views)
+                    foreach (NotesView viewname in db.Views)
                     {
                         // The same two exclusions as in the conversion keep the total aligned with
                         // the items that are converted.
-                        if (viewNames.Name == "($VIMPeopleByLastName)")
+                        if (viewname.Name == "($VIMPeopleByLastName)")
                         { continue; }
-                        if (viewNames.Name == "($All)")
+                        if (viewname.Name == "($All)")
                         { continue; }
 
-                        if (viewNames.IsFolder == true)
+                        if (viewname.IsFolder == true)
                         {
-                            if (viewNames.Name.Contains("$") == true)
+                            if (viewname.Name.Contains("$") == true)
                             {
                                 // Only the inbox, junk mail and trash system folders are counted.
-                                if (viewNames.Name == "($Inbox)" || viewNames.Name == "($JunkMail)" || viewNames.Name == "($Trash)")
+                                if (viewname.Name == "($Inbox)" || viewname.Name == "($JunkMail)" || viewname.Name == "($Trash)")
                                 {
-                                    view = db.GetView(viewNames.Name);
+                                    view = db.GetView(viewname.Name);
                                     if (view != null)
                                     { global_var.totalMails += view.EntryCount; }
                                 }
                             }
-                            else if (viewNames.Name != "(Rules)" && viewNames.Name != "(Group Calendars)" && viewNames.Name != "(Sent)" && viewNames.Name != "(Drafts)")
+                            else if (viewname.Name != "(Rules)" && viewname.Name != "(Group Calendars)" && viewname.Name != "(Sent)" && viewname.Name != "(Drafts)")
                             {
 
                                 // Nested user folders need no path handling here, because only the
                                 // entry count matters.
-                                view = db.GetView(viewNames.Name);
+                                view = db.GetView(viewname.Name);
                                 if (view != null)
                                 { global_var.totalMails += view.EntryCount; }
 
@@ -1481,34 +1481,34 @@ namespace DorsaTra
                         else
                         {
                             //Sent & Drafts folder
-                            if (viewNames.Name == "($Sent)" || viewNames.Name == "($Drafts)")
+                            if (viewname.Name == "($Sent)" || viewname.Name == "($Drafts)")
                             {
 
                                 // The Sent and Drafts views are counted even though they are not
                                 // Notes folders.
-                                view = db.GetView(viewNames.Name);
+                                view = db.GetView(viewname.Name);
                                 if (view != null)
                                 { global_var.totalMails += view.EntryCount; }
                             }
 
                             //ToDo(Task) folder
-                            if (viewNames.Name == "($ToDo)")
+                            if (viewname.Name == "($ToDo)")
                             {
 
                                 // Task entries count toward the total, so totalMails covers tasks
                                 // as well as mail.
-                                view = db.GetView(viewNames.Name);
+                                view = db.GetView(viewname.Name);
                                 if (view != null)
                                 { global_var.totalMails += view.EntryCount; }
                             }
 
                             //Calendar folder
-                            if (viewNames.Name == "($Calendar)")
+                            if (viewname.Name == "($Calendar)")
                             {
 
                                 // Calendar entries count toward the total too, matching the
                                 // calendar items the conversion adds.
-                                view = db.GetView(viewNames.Name);
+                                view = db.GetView(viewname.Name);
                                 if (view != null)
                                 { global_var.totalMails += view.EntryCount; }
 
