@@ -60,13 +60,13 @@ namespace DorsaTra
             // The folder is created first and then global_var.destPath is rebased into it. Every
             // PST path below is built from the rebased value, and since the shared setting itself
             // is changed, the new path stays in place after this method returns.
-            System.IO.Directory.CreateDirectory(global_var.destPath + "\\" + fold + "");
+            System.IO.Directory.CreateDirectory(global_var.destPath + "\\" + fold);
             global_var.destPath += "\\" + fold;
 
             // Staging folder for extracted attachments under the user's temp path. CreateDirectory
             // returns the existing folder when it is already there, so repeated runs share it.
             var attPath = Path.GetTempPath() + "PST_Attachments";
-            var di = System.IO.Directory.CreateDirectory(attPath);
+            System.IO.Directory.CreateDirectory(attPath);
             // Staging folder for the task .msg files that both task branches save and delete.
             System.IO.Directory.CreateDirectory(Path.GetTempPath() + "todomsg");
 
@@ -158,7 +158,7 @@ namespace DorsaTra
                         // becomes nested temp folders, and the folder is created even for views
                         // that are not converted.
                         String path = Path.GetTempPath() + "MelbeVex\\" + viewname.Name + "\\";
-                        var di2 = System.IO.Directory.CreateDirectory(path);
+                        System.IO.Directory.CreateDirectory(path);
 
                         if (viewname.IsFolder == true)
                         {
@@ -188,7 +188,7 @@ namespace DorsaTra
                                     // converted.
                                     view = db.GetView(viewname.Name);
                                     if (view != null)
-                                        document = (NotesDocument)view.GetFirstDocument();
+                                        document = view.GetFirstDocument();
                                 }
                             }
                             else if (viewname.Name != "(Rules)" && viewname.Name != "(Group Calendars)" && viewname.Name != "(Sent)" && viewname.Name != "(Drafts)")
@@ -229,7 +229,7 @@ namespace DorsaTra
                                 // missing view leaves document null and skips the loop.
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
-                                    document = (NotesDocument)view.GetFirstDocument();
+                                    document = view.GetFirstDocument();
 
                             }
                         }
@@ -250,7 +250,7 @@ namespace DorsaTra
 
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
-                                    document = (NotesDocument)view.GetFirstDocument();
+                                    document = view.GetFirstDocument();
 
                             }
 
@@ -266,7 +266,7 @@ namespace DorsaTra
 
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
-                                    document = (NotesDocument)view.GetFirstDocument();
+                                    document = view.GetFirstDocument();
                             }
 
                             //Calendar folder
@@ -280,7 +280,7 @@ namespace DorsaTra
 
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
-                                    document = (NotesDocument)view.GetFirstDocument();
+                                    document = view.GetFirstDocument();
                             }
                         }
                         // Item loop. Documents of the current view are read in view order, and
@@ -570,7 +570,7 @@ namespace DorsaTra
 
                                 // Once the current file has reached the limit, a new PST is
                                 // started and the rest of this view continues in it.
-                                if (Convert.ToDouble(fi.Length) >= sizesplt)
+                                if (fi.Length >= sizesplt)
                                 {
                                     String[] nameParts;
                                     // Numbering example: "archive" becomes "archive(1)". On the
@@ -643,7 +643,7 @@ namespace DorsaTra
                             }
                             // Advancing past the last document returns null, which ends the loop
                             // and leaves document null for the next view.
-                            document = (NotesDocument)view.GetNextDocument(document);
+                            document = view.GetNextDocument(document);
                         }
 
                     }
@@ -666,7 +666,7 @@ namespace DorsaTra
 
                         // Per-view staging folder, created exactly as in All mode.
                         String path = Path.GetTempPath() + "MelbeVex\\" + viewname.Name + "\\";
-                        var di2 = System.IO.Directory.CreateDirectory(path);
+                        System.IO.Directory.CreateDirectory(path);
 
                         if (viewname.IsFolder == true)
                         {
@@ -687,7 +687,7 @@ namespace DorsaTra
 
                                     view = db.GetView(viewname.Name);
                                     if (view != null)
-                                        document = (NotesDocument)view.GetFirstDocument();
+                                        document = view.GetFirstDocument();
                                 }
                             }
                             else if (viewname.Name != "(Rules)" && viewname.Name != "(Group Calendars)" && viewname.Name != "(Sent)" && viewname.Name != "(Drafts)")
@@ -727,7 +727,7 @@ namespace DorsaTra
                                 // and converts nothing.
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
-                                    document = (NotesDocument)view.GetFirstDocument();
+                                    document = view.GetFirstDocument();
 
                             }
                         }
@@ -747,7 +747,7 @@ namespace DorsaTra
 
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
-                                    document = (NotesDocument)view.GetFirstDocument();
+                                    document = view.GetFirstDocument();
 
                             }
 
@@ -761,7 +761,7 @@ namespace DorsaTra
 
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
-                                    document = (NotesDocument)view.GetFirstDocument();
+                                    document = view.GetFirstDocument();
                             }
 
                             //Calendar folder
@@ -775,7 +775,7 @@ namespace DorsaTra
 
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
-                                    document = (NotesDocument)view.GetFirstDocument();
+                                    document = view.GetFirstDocument();
                             }
                         }
                         // Item loop for this mode, with the same per-view branching and the same
@@ -1017,7 +1017,7 @@ namespace DorsaTra
 
                                 // Reaching the limit starts a new numbered PST and rebuilds the
                                 // folder path of the current view in it.
-                                if (Convert.ToDouble(fi.Length) >= sizesplt)
+                                if (fi.Length >= sizesplt)
                                 {
                                     String[] nameParts;
                                     nameParts = pstName.Split('(');
@@ -1082,7 +1082,7 @@ namespace DorsaTra
                             }
                             // GetNextDocument returns null after the last document, which ends the
                             // loop.
-                            document = (NotesDocument)view.GetNextDocument(document);
+                            document = view.GetNextDocument(document);
                         }
 
                     }
@@ -1104,7 +1104,7 @@ namespace DorsaTra
                         // The staging folder is created for every view, including those that are
                         // not converted.
                         String path = Path.GetTempPath() + "MelbeVex\\" + viewname.Name + "\\";
-                        var di2 = System.IO.Directory.CreateDirectory(path);
+                        System.IO.Directory.CreateDirectory(path);
 
                         // Unlike the other modes, IsFolder is not checked here; the name alone
                         // decides.
@@ -1123,7 +1123,7 @@ namespace DorsaTra
 
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
-                                    document = (NotesDocument)view.GetFirstDocument();
+                                    document = view.GetFirstDocument();
                             }
                         }
                         else
@@ -1161,7 +1161,7 @@ namespace DorsaTra
                                 // from it.
                                 view = db.GetView(viewname.Name);
                                 if (view != null)
-                                    document = (NotesDocument)view.GetFirstDocument();
+                                    document = view.GetFirstDocument();
                             }
                         }
                         // Every document goes through the same mail steps as the mail branch of
@@ -1326,7 +1326,7 @@ namespace DorsaTra
 
                                 // Reaching the limit starts a new numbered PST for the remaining
                                 // documents of this view.
-                                if (Convert.ToDouble(fi.Length) >= sizesplt)
+                                if (fi.Length >= sizesplt)
                                 {
                                     String[] nameParts;
                                     nameParts = pstName.Split('(');
@@ -1388,7 +1388,7 @@ namespace DorsaTra
                             }
                             // Moves to the next document; null ends the loop and leaves document
                             // null for the next view.
-                            document = (NotesDocument)view.GetNextDocument(document);
+                            document = view.GetNextDocument(document);
                         }
 
                     }
@@ -1606,7 +1606,7 @@ namespace DorsaTra
                         // Like the conversion, this creates the per-view temp folder even though
                         // counting stages nothing.
                         String path = Path.GetTempPath() + "MelbeVex\\" + viewname.Name + "\\";
-                        var di2 = System.IO.Directory.CreateDirectory(path);
+                        System.IO.Directory.CreateDirectory(path);
 
                         if (viewname.Name.Contains("$") == true)
                         {
