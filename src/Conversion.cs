@@ -649,7 +649,7 @@ namespace DorsaTra
                     }
                 }
 
-                //Exclude Deleted items casket in Open View
+                //Exclude Deleted items in Open View
                 else if (global_var.folderType == "ExDeleted")
                 {
                     // ExDeleted mode uses the same mapping as All mode but leaves out trash and
